@@ -16,9 +16,9 @@ public class Parameter
         Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "NotManualCounter", "config.json");
 
     public double CounterControlPosTop { get; set; } = 40;
-    public double CounterControlPosLeft { get; set; } = 720;
+    public double CounterControlPosLeft { get; set; } = 1100;
 
-    public double ContentPosLeft { get; set; } = 40;
+    public double ContentPosLeft { get; set; } = 440;
     public double ContentPosTop { get; set; } = 40;
     public double ContentSizeWidth { get; set; } = 640;
     public double ContentSizeHeight { get; set; } = 400;
