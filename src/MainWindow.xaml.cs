@@ -25,8 +25,9 @@ public partial class MainWindow : Window
     }
 
     /// <summary>
-    /// Opens the content window where it was last placed, and the control window, both owned by
-    /// this window so that the control window can reach the content window through it.
+    /// Fills the settings controls from App.parameter, then opens the content window where it was
+    /// last placed, and the control window, both owned by this window so that the control window
+    /// can reach the content window through it.
     /// </summary>
     private void Window_Loaded(object sender, RoutedEventArgs e)
     {
