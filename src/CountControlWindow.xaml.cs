@@ -91,7 +91,8 @@ namespace NotManualCounter
             {
                 string nameTag = textBox.Tag?.ToString() ?? "";
 
-                LockAndUnlockCountButton(nameTag, true);
+                // Leaving an empty or non-integer box keeps its buttons disabled.
+                LockAndUnlockCountButton(nameTag, int.TryParse(textBox.Text, out int _));
             }
         }
 

@@ -57,6 +57,7 @@ public partial class CountentWindow : Window
     /// </summary>
     private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
     {
+        _timer.Stop();
         player.Close();
 
         App.parameter.ContentPosLeft = this.Left;

@@ -131,9 +131,9 @@ namespace NotManualCounter
 
         private void ButtonMinus_Click(object sender, RoutedEventArgs e)
         {
-            // From 21 this passes 20. The text is written as 20, and the TextChanged re-parse then
-            // rejects it.
-            FontSizeUIModify(ConvDouble(TextBoxFontSize.Text) - 1);
+            // The size stays at the minimum of 21 instead of going below it.
+            int size = ConvDouble(TextBoxFontSize.Text);
+            FontSizeUIModify(size > 21 ? size - 1 : size);
         }
 
         /// <summary>
