@@ -36,7 +36,7 @@ public partial class CountentWindow : Window
     {
         _countTime = App.parameter.CountdownTimeSpan;
         _timer.Interval = _oneSec;
-        _timer.Tick += new EventHandler(Timer_Tick);
+        _timer.Tick += Timer_Tick;
 
         BackGroundImage.Width = this.Width;
         BackGroundImage.Height = this.Height;
@@ -107,9 +107,8 @@ public partial class CountentWindow : Window
     /// </summary>
     private string? FormattedString(object text)
     {
-        if (text is string)
+        if (text is string t)
         {
-            string? t = (string)text;
             try
             {
                 t = string.Format(t, App.parameter.Counter1, App.parameter.Counter2, App.parameter.Counter3);
@@ -120,11 +119,10 @@ public partial class CountentWindow : Window
             }
             return t;
         }
-        else if (text is TimeSpan)
+        else if (text is TimeSpan tTime)
         {
-            TimeSpan tTime = (TimeSpan)text;
             // Days are dropped: 1 h 5 min 9 s shows "01 : 05 : 09", and 25 h shows "01 : 00 : 00".
-            return string.Format("{0,2:00} : {1,2:00} : {2,2:00}", tTime.Hours, tTime.Minutes, tTime.Seconds) ?? "";
+            return string.Format("{0,2:00} : {1,2:00} : {2,2:00}", tTime.Hours, tTime.Minutes, tTime.Seconds);
 
         }
 
@@ -148,7 +146,7 @@ public partial class CountentWindow : Window
                 // A brush with alpha 0 instead of a null background keeps the canvas hit-testable,
                 // so the window can still be dragged while running; alpha 128 while stopped leaves
                 // a faint white area visible.
-                this.CanvasContents.Background = new SolidColorBrush(Color.FromArgb(0, 255, 255, 255));
+                this.CanvasContents.Background = new SolidColorBrush(Colors.Transparent);
             }
             else
             {
@@ -158,7 +156,7 @@ public partial class CountentWindow : Window
         else if (App.parameter.BackGroundBitmapPath != null)
         {
             // The path has to be an absolute URI; a relative path makes the Uri constructor throw.
-            var img = new BitmapImage(new Uri(App.parameter.BackGroundBitmapPath!));
+            var img = new BitmapImage(new Uri(App.parameter.BackGroundBitmapPath));
             this.BackGroundImage.Source = null;
             this.BackGroundImage.Source = img;
             this.BackGroundImage.Visibility = Visibility.Visible;
@@ -334,14 +332,14 @@ public partial class CountentWindow : Window
                 if (App.parameter.CountdownSound1Path != null)
                 {
                     // The shared player is reopened each time, replacing any sound still playing.
-                    player.Open(new Uri(App.parameter.CountdownSound1Path! ?? ""));
+                    player.Open(new Uri(App.parameter.CountdownSound1Path));
                     player.Play();
                 }
                 break;
             case 0:
                 if (App.parameter.CountdownSound2Path != null)
                 {
-                    player.Open(new Uri(App.parameter.CountdownSound2Path! ?? ""));
+                    player.Open(new Uri(App.parameter.CountdownSound2Path));
                     player.Play();
                 }
                 break;

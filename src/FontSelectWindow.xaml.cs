@@ -75,7 +75,7 @@ namespace NotManualCounter
             // non-positive value and disables the buttons.
             if (int.TryParse(text, out int number) && number >= 21)
             {
-                return System.Convert.ToInt32(number);
+                return number;
             }
             else
             {
