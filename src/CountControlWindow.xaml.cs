@@ -184,23 +184,23 @@ namespace NotManualCounter
         /// True enables both buttons of the row and false disables them. Tags other than "0" to "2"
         /// do nothing.
         /// </summary>
-        private void LockAndUnlockCountButton(string tag, bool isLock)
+        private void LockAndUnlockCountButton(string tag, bool isEnabled)
         {
             switch (tag)
             {
                 case "0":
-                    CaptionMinusButton1.IsEnabled = isLock;
-                    CaptionPlusButton1.IsEnabled = isLock;
+                    CaptionMinusButton1.IsEnabled = isEnabled;
+                    CaptionPlusButton1.IsEnabled = isEnabled;
                     break;
 
                 case "1":
-                    CaptionMinusButton2.IsEnabled = isLock;
-                    CaptionPlusButton2.IsEnabled = isLock;
+                    CaptionMinusButton2.IsEnabled = isEnabled;
+                    CaptionPlusButton2.IsEnabled = isEnabled;
                     break;
 
                 case "2":
-                    CaptionMinusButton3.IsEnabled = isLock;
-                    CaptionPlusButton3.IsEnabled = isLock;
+                    CaptionMinusButton3.IsEnabled = isEnabled;
+                    CaptionPlusButton3.IsEnabled = isEnabled;
                     break;
 
                 default: break;

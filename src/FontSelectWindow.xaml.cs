@@ -69,7 +69,7 @@ namespace NotManualCounter
             }
         }
 
-        private int ConvDouble(string text)
+        private int ConvInt(string text)
         {
             // Text below 21 or not a whole number maps to -100, so FontSizeUIModify sees a
             // non-positive value and disables the buttons.
@@ -96,7 +96,7 @@ namespace NotManualCounter
                 ButtonMinus?.IsEnabled = true;
                 ButtonOK?.IsEnabled = true;
                 // Writing the text raises TextChanged, which re-parses the new value through
-                // ConvDouble.
+                // ConvInt.
                 TextBoxFontSize?.Text = value.ToString();
                 TextBoxFontSize?.Background = System.Windows.Media.Brushes.White;
             }
@@ -111,28 +111,28 @@ namespace NotManualCounter
 
         private void TextBoxFontSize_GotFocus(object sender, RoutedEventArgs e)
         {
-            FontSizeUIModify(ConvDouble(TextBoxFontSize.Text));
+            FontSizeUIModify(ConvInt(TextBoxFontSize.Text));
         }
 
         private void TextBoxFontSize_LostFocus(object sender, RoutedEventArgs e)
         {
-            FontSizeUIModify(ConvDouble(TextBoxFontSize.Text));
+            FontSizeUIModify(ConvInt(TextBoxFontSize.Text));
         }
 
         private void ButtonPlus_Click(object sender, RoutedEventArgs e)
         {
-            FontSizeUIModify(ConvDouble(TextBoxFontSize.Text) + 1);
+            FontSizeUIModify(ConvInt(TextBoxFontSize.Text) + 1);
         }
 
         private void TextBoxFontSize_TextChanged(object sender, TextChangedEventArgs e)
         {
-            FontSizeUIModify(ConvDouble(TextBoxFontSize.Text));
+            FontSizeUIModify(ConvInt(TextBoxFontSize.Text));
         }
 
         private void ButtonMinus_Click(object sender, RoutedEventArgs e)
         {
             // The size stays at the minimum of 21 instead of going below it.
-            int size = ConvDouble(TextBoxFontSize.Text);
+            int size = ConvInt(TextBoxFontSize.Text);
             FontSizeUIModify(size > 21 ? size - 1 : size);
         }
 
